@@ -90,6 +90,8 @@ public class GameManager : MonoBehaviour {
 	private void StartGame(int selectedBall){
 		gameState = MENU;
 		
+		// The last round's handler comes off its ball first, so each hit is handled once.
+		Reset();
 		curBall = selectedBall;
 		lifeCount = maxLife;
 		score = 0;
@@ -109,7 +111,6 @@ public class GameManager : MonoBehaviour {
 		}
 		
 		Balls[curBall].SetActive(true);
-		// The handler is added on every StartGame and removed only in Reset and OnDestroy.
 		Balls[curBall].GetComponent<CollisionEvents>().CollisionEnter += BallCollisionEnter;
 
 		ReadyGo();

@@ -201,6 +201,10 @@ public class JobTests {
 		Assert.True(Obj("SprLifes0").activeSelf);
 		Assert.Equal("0", Text("LblScore"));
 		Assert.False(Obj("Balls0").rigidbody.isKinematic);
+		// The ball's first fall after the restart is one hit, handled once.
+		output.GetStringBuilder().Clear();
+		Run("wait 1");
+		Assert.Equal("sound SoundBounce\n", output.ToString());
 
 		LoseLives("Balls0");
 		Run("click ButtonOverHome");
