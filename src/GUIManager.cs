@@ -341,8 +341,8 @@ public class GUIManager : MonoBehaviour {
 		if(data.parms != null){
 			// The first tween parameter carries the show flag passed to OnComplete.
 			bool show = (bool)data.parms[0];
-			NGUITools.SetActive(PanelHome, (show? true: false)); 
-			NGUITools.SetActive(PanelOption, (show? false: true));
+			NGUITools.SetActive(PanelHome, show);
+			NGUITools.SetActive(PanelOption, !show);
 		}
 	}
 	

@@ -290,7 +290,7 @@ public class GameManager : MonoBehaviour {
 						accelX = (accelX < -defAccelX ? -defAccelX : accelX);
 					}
 					
-					accelY = (defAccelY);
+					accelY = defAccelY;
 					
 					score += ballData[curBall].score;
 					hit.collider.gameObject.rigidbody.velocity = new Vector3(accelX, accelY, 0f);
