@@ -164,9 +164,8 @@ public class GUIManager : MonoBehaviour {
 		AdsManager.ShowBanner();
 		
 		GameManager gm = GameManager.GetComponent<GameManager>();
-		// Zero is the GameManager START value, so the menu only opens while a round is in play,
-		// never during Ready/Go or after game over.
-		if(gm.gameState == 0){
+		// The menu only opens while a round is in play, never during Ready/Go or after game over.
+		if(gm.gameState == global::GameManager.START){
 			PanelMenu.SetActive(true);	
 			GameManager.SendMessage("Pause");
 		}

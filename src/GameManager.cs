@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Game states: only START runs input and scoring in Update.
 	/// </summary>
-	private const int START = 0;
+	public const int START = 0;
 	private const int MENU = 1;
 	private const int OVER = 2;
 	

@@ -174,7 +174,7 @@ public class JobTests {
 		Assert.True(Obj("Balls0").rigidbody.isKinematic);
 		Run("click ButtonGameClose");
 		Assert.False(Obj("PanelMenu").activeSelf);
-		Assert.Equal(0, game.gameState);
+		Assert.Equal(GameManager.START, game.gameState);
 		Assert.False(Obj("Balls0").rigidbody.isKinematic);
 
 		Tap("Balls0", 0f);
