@@ -4,10 +4,10 @@ using UnityEngine;
 using Xunit;
 
 // Each test starts from a fresh scene and empty PlayerPrefs, and drives the game as the player does.
-public class JobTests {
+public class GameTests {
 	private StringWriter output = new StringWriter();
 
-	public JobTests(){
+	public GameTests(){
 		File.Delete("PlayerPrefs.txt");
 		Console.SetOut(output);
 		Player.Load();
